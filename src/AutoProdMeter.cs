@@ -45,10 +45,10 @@ public class AutoProdMeter : MonoBehaviour {
             decimal ext = 1;
             int buy_num = 0;
             // If debug_<key>_buy_cnt parses and the owned count reaches it, ext becomes
-            // debug_<key>_ex_speed_rate; when that value fails to parse, TryParse leaves ext at 0.
+            // debug_<key>_ex_speed_rate; when that value fails to parse, ext stays 1.
             if(int.TryParse(SylaRiaFramework.Server.GetBind("debug_" + key + "_buy_cnt", 0), out buy_num)) {
                 if(DM.autoprodNum[key] >= buy_num) {
-                    decimal.TryParse(SylaRiaFramework.Server.GetBind("debug_" + key + "_ex_speed_rate", 0), out ext);
+                    if(!decimal.TryParse(SylaRiaFramework.Server.GetBind("debug_" + key + "_ex_speed_rate", 0), out ext)) ext = 1;
                 }
             }
 			// Rate = column 6 base production × speed × count × ext, e.g. 2 × 1.5 × 4 × 1 shows

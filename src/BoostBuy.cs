@@ -42,9 +42,9 @@ public class BoostBuy : MonoBehaviour {
 		if(User.chip >= cost[id]){
 			// Syncs from the server, deducts, then saves, so the spent chips are stored before the
 			// boost is applied.
-			yield return StartCoroutine(ServerManager.instance.ServerToLocal());
+			yield return StartCoroutine(ServerManager.Instance.ServerToLocal());
 			User.chip -= cost[id];
-			yield return StartCoroutine(ServerManager.instance.LocalToServer(false));
+			yield return StartCoroutine(ServerManager.Instance.LocalToServer(false));
 			SM.PlaySE(7);
 		}else{
 			// Too few chips: the popup shakes and no boost is set.

@@ -72,6 +72,10 @@ public class EnemyManager : SMonoBehaviour<EnemyManager> {
 		key=obj.name;
 		obj.transform.parent = transform;
 		obj.SetActive(true);
+		spore=(GameObject)Instantiate(Resources.Load("ProdScene/Enemy/spore"));
+		spore.transform.parent = transform;
+		spore.SetActive(true);
+		spore.GetComponent<Spore>().SetFollow(obj);
 		SoundManager.Instance.PlaySE(4);
 	}
 	/// <summary>
@@ -111,6 +115,10 @@ public class EnemyManager : SMonoBehaviour<EnemyManager> {
 			key=obj.name;
 			obj.transform.parent = transform;
 			obj.SetActive(true);
+			spore=(GameObject)Instantiate(Resources.Load("ProdScene/Enemy/spore"));
+			spore.transform.parent = transform;
+			spore.SetActive(true);
+			spore.GetComponent<Spore>().SetFollow(obj);
 			SM.PlaySE(4);
 		}
 	}

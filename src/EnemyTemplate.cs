@@ -201,18 +201,18 @@ public class EnemyTemplate : MonoBehaviour {
     /// </summary>
     bool CheckWeakWeapon(string str) {
         string temp = string.Empty;
-        foreach(KeyValuePair<string, int> data in DM.WeaponNum) {
+        foreach(KeyValuePair<string, int> data in DM.weaponNum) {
             if(str.IndexOf(data.Key) >= 0) {
                 temp = data.Key;
                 break;
             }
         }
 
-        if(!DM.WeaponNum.ContainsKey(temp))
+        if(!DM.weaponNum.ContainsKey(temp))
             return false;
 
-        if(DM.WeaponNum[temp] > 0) {
-            DM.WeaponNum [temp]--;
+        if(DM.weaponNum[temp] > 0) {
+            DM.weaponNum [temp]--;
             status = "Defeat";
             EM.OnDisappear("倒した", damage, destroy, true);
             return true;

@@ -108,8 +108,7 @@ public class ItemButton : MonoBehaviour {
 				}
 				
 			}
-			// Looks up the full key here, unlike the trimmed key used in the other branches.
-			if(status == 4 && DM.autoprodNum[key] > 0){//強制OFFを解除
+			if(status == 4 && DM.autoprodNum[key.Substring(0, key.Length-3)] > 0){//強制OFFを解除
 				status = 0;
 				DM.itemStatus[key] = 0;
 				ChangeColor();

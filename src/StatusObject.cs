@@ -122,7 +122,7 @@ public class StatusObject : SMonoBehaviour<StatusObject> {
 		float interval = 1/float.Parse(DM.tableCharaStatus[key[DM.charaLevel]][4]);
 		// Column 4 is spawns per second, so 2 gives a 0.5 s interval; 0 gives an infinite interval
 		// and nothing spawns. Column 5 is how many spawn per tick.
-		if(timer > interval && DM.AutoprodNum["AutoProd0"] > 0) {
+		if(timer > interval && DM.autoprodNum["AutoProd0"] > 0) {
 			AutoProd(int.Parse(DM.tableCharaStatus[key[DM.charaLevel]][5]));
 			timer = 0;
 		}

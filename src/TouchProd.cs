@@ -140,10 +140,10 @@ public class TouchProd : MonoBehaviour {
 		}
 
 		// The counter is static, shared by all instances. If the bound value is not a number,
-		// TryParse sets limit to 0, so every tap reaches it.
+		// limit stays 10.
 		tap_interstitial_cnt++;
 		int limit = 10;
-		int.TryParse(SylaRiaFramework.Server.GetBind("tap_interstitial_cnt", 1), out limit);
+		if(!int.TryParse(SylaRiaFramework.Server.GetBind("tap_interstitial_cnt", 1), out limit)) limit = 10;
 		if(tap_interstitial_cnt >= limit)
 		{
 			tap_interstitial_cnt = 0;

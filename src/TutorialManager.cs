@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
+using GoodPlaceFramework = SylaRiaFramework;
 
 /// <summary>
 /// Keeps tutorial progress across scenes. Each step k is stored under the key "isTutorial"+k as the

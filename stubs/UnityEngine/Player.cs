@@ -107,8 +107,9 @@ namespace UnityEngine
 			if (box != null) world += Vector3.Scale(box.offset, go.transform.lossyScale);
 			Input.mousePosition = Camera.main.WorldToScreenPoint(world);
 			RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition).origin, Vector2.up);
+			string name = hit.collider != null ? hit.collider.name : null;
 			Press(0);
-			return hit.collider != null ? hit.collider.name : null;
+			return name;
 		}
 
 		// Drags from a point of the background ("WhiteBoard") by dy screen pixels, upward when positive.
