@@ -21,3 +21,21 @@ static class Boot {
 		return server;
 	}
 }
+
+static class Run {
+
+	// Boots from the Init level against the server; a finished tutorial is a save holding isTutorial0..49.
+	public static void Start (GameServer.Server server, string dir, bool finishedTutorial) {
+		if (finishedTutorial) {
+			Directory.CreateDirectory(dir);
+			string save = string.Empty;
+			for (int i = 0; i < SylaRiaFramework.App.MAX_TUTORIAL; i++) save += "isTutorial" + i + "\ttrue\n";
+			File.WriteAllText(Path.Combine(dir, "memorizer.tsv"), save);
+		}
+		Player.Setup(Player.FindRoot(), dir);
+		Player.LoadLevel("Init");
+		UnityEngine.Object.FindObjectOfType<ServerManager>().url = server.Url;
+		Player.RunUntil(() => ServerManager.Instance.isServerInited, 20f);
+		Player.RunSeconds(0.5f);
+	}
+}
