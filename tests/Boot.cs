@@ -38,4 +38,22 @@ static class Run {
 		Player.RunUntil(() => ServerManager.Instance.isServerInited, 20f);
 		Player.RunSeconds(0.5f);
 	}
+
+	// A player who has finished the tutorial, in Main with the production screen up.
+	public static void Main (GameServer.Server server) {
+		Start(server, Boot.NewDir(), true);
+		Player.RunUntil(() => Application.loadedLevelName == "Main" && GameObject.Find("ProdScene") != null, 5f);
+		Player.RunSeconds(1.5f);
+	}
+
+	// The text of a TextMesh or UI.Text object.
+	public static string Text (string path) {
+		GameObject go = GameObject.Find(path);
+		return go.GetComponent<TextMesh>() != null ? go.GetComponent<TextMesh>().text : go.GetComponent<UnityEngine.UI.Text>().text;
+	}
+
+	// What Debug.Log wrote so far.
+	public static string Log () {
+		return File.ReadAllText(Path.Combine(Application.persistentDataPath, "log.txt"));
+	}
 }

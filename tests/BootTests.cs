@@ -5,11 +5,6 @@ using App = SylaRiaFramework.App;
 
 public class BootTests {
 
-	static string Text (string path) {
-		GameObject go = GameObject.Find(path);
-		return go.GetComponent<TextMesh>() != null ? go.GetComponent<TextMesh>().text : go.GetComponent<UnityEngine.UI.Text>().text;
-	}
-
 	[Fact]
 	public void FirstRunPlaysStoryZeroThenMainWithTutorialZero () {
 		using (GameServer.Server server = Boot.StartServer()) {
@@ -21,8 +16,8 @@ public class BootTests {
 			Player.RunSeconds(0.5f);
 			Assert.Equal("Main", Application.loadedLevelName);
 			Assert.NotNull(GameObject.Find("ProdScene/TouchProd/Food"));
-			Assert.Equal("ようこそ", Text("TutorialPopup/Title"));
-			Assert.Contains("コミット: 0.0", Text("ProdScene/ProdText"));
+			Assert.Equal("ようこそ", Run.Text("TutorialPopup/Title"));
+			Assert.Contains("コミット: 0.0", Run.Text("ProdScene/ProdText"));
 			Assert.Empty(Player.Errors);
 		}
 	}
