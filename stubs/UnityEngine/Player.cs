@@ -352,6 +352,8 @@ namespace UnityEngine
 			co.waiting = co.routine.Current;
 			if (co.waiting is WaitForSeconds w) co.until = Time.time + w.seconds;
 			if (co.waiting is IEnumerator nested) co.waiting = StartCoroutine(co.owner, nested);
+			// As in Unity, waiting on a coroutine that has already finished goes on at once.
+			if (co.waiting is Coroutine inner && inner.done) Resume(co);
 		}
 
 		static bool Ready(Coroutine co)
