@@ -30,7 +30,7 @@ public class BootTests {
 			Player.RunSeconds(2f);
 			Assert.Equal("Main", Application.loadedLevelName);
 			Assert.NotNull(GameObject.Find("ProdScene"));
-			Assert.Null(App.tutorialPopup);
+			Assert.True(App.tutorialPopup == null);
 			Assert.Null(GameObject.Find("Init"));
 			Assert.Contains("Audio play BGM0 (loop)", File.ReadAllText(Path.Combine(dir, "log.txt")));
 			Assert.Empty(Player.Errors);

@@ -67,11 +67,10 @@ public class NavigationTests {
 		}
 	}
 
-	// Every tap of a first run's tutorial after story 0; "drag" scrolls to what is below, "wait"
-	// earns the 500 the forced purchase of step 21 costs.
+	// Every tap of a first run's tutorial after story 0; "drag" scrolls to what is below.
 	const string Play = "bt_tutorial Food*15 bt_tutorial drag250 AddAutoProd0 bt_buy bt_tutorial bt_tutorial PurchaseButton bt_tutorial "
 		+ "AutoProd0UP1/BG bt_buy bt_tutorial ProdButton bt_tutorial drag250 AddAutoProd0 bt_buy*19 bt_tutorial PurchaseButton bt_tutorial "
-		+ "AutoProd0UP2/BG bt_buy wait bt_buy bt_tutorial ProdButton bt_tutorial bt_waiting bt_tutorial StatusButton bt_tutorial bt_tutorial "
+		+ "AutoProd0UP2/BG bt_buy bt_tutorial ProdButton bt_tutorial bt_waiting bt_tutorial StatusButton bt_tutorial bt_tutorial "
 		+ "ProdButton bt_tutorial EnemyManager/doku1 bt_tutorial PurchaseButton bt_tutorial drag200 WeaponAA/Button bt_buy bt_tutorial";
 
 	[Fact]
@@ -96,7 +95,6 @@ public class NavigationTests {
 				string[] w = word.Split('*');
 				for (int n = w.Length > 1 ? int.Parse(w[1]) : 1; n > 0; n--) {
 					string before = Lead();
-					if (w[0] == "wait") { Assert.True(Player.RunUntil(() => DM.Prod >= 500, 200f)); continue; }
 					if (w[0].StartsWith("drag")) { Drag(float.Parse(w[0].Substring(4))); continue; }
 					Tap(w[0] == "Food" ? "ProdScene/TouchProd/Food" : w[0] == "bt_buy" ? "Popup/bt_buy" : w[0], w[0] == "Food" ? 0.1f : 0.5f);
 					Assert.Equal(App.tutorial_num, Saved());
