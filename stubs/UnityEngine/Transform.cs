@@ -24,7 +24,7 @@ namespace UnityEngine
 			}
 		}
 
-		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
+		internal Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
 
 		public Vector3 lossyScale
 		{
@@ -41,8 +41,6 @@ namespace UnityEngine
 				localPosition = new Vector3(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z);
 			}
 		}
-
-		public int childCount { get { return children.Count; } }
 
 		public Transform FindChild(string name)
 		{
