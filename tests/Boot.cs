@@ -39,11 +39,22 @@ static class Run {
 		Player.RunSeconds(0.5f);
 	}
 
-	// A player who has finished the tutorial, in Main with the production screen up.
-	public static void Main (GameServer.Server server) {
-		Start(server, Boot.NewDir(), true);
+	// In Main with the production screen up: by default a new player who has finished the tutorial; with
+	// newSave false, a later run on the save already in dir.
+	public static void Main (GameServer.Server server, string dir = null, bool newSave = true) {
+		Start(server, dir ?? Boot.NewDir(), newSave);
 		Player.RunUntil(() => Application.loadedLevelName == "Main" && GameObject.Find("ProdScene") != null, 5f);
 		Player.RunSeconds(1.5f);
+	}
+
+	// Taps the object; the press must land on it.
+	public static void Tap (string path, float wait = 0.5f) {
+		Xunit.Assert.Equal(path.Substring(path.LastIndexOf('/') + 1), Player.Tap(path));
+		Player.RunSeconds(wait);
+	}
+
+	public static bool PopupOpen () {
+		return GameObject.Find("PopupManager/Popup") != null;
 	}
 
 	// The text of a TextMesh or UI.Text object.

@@ -7,10 +7,6 @@ using Xunit;
 
 public class DataTests {
 
-	static string NewDir () {
-		return Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-	}
-
 	static DataManager StartData (string dir) {
 		Player.Setup(Player.FindRoot(), dir);
 		return new GameObject("DataManager").AddComponent<DataManager>();
@@ -18,7 +14,7 @@ public class DataTests {
 
 	[Fact]
 	public void TablesKeepOrderColumnsAndAnswerUnknownKeys () {
-		DataManager dm = StartData(NewDir());
+		DataManager dm = StartData(Boot.NewDir());
 		Assert.True(dm.isLoadedAll);
 		Assert.Equal(new[] { "AutoProd0", "AutoProd1", "AutoProd2", "AutoProd3", "AutoProd4" }, dm.tableProd.Keys.ToArray());
 		Assert.Equal(new[] { "Chara0", "Chara1", "Chara2", "Chara3", "Chara4" }, dm.tableCharaStatus.Keys.ToArray());
@@ -44,7 +40,7 @@ public class DataTests {
 
 	[Fact]
 	public void SpeedProductionAndBoost () {
-		DataManager dm = StartData(NewDir());
+		DataManager dm = StartData(Boot.NewDir());
 		Assert.Equal(0m, dm.Speed);
 		dm.autoprodNum["AutoProd0"] = 10;
 		dm.autoprodSpeed["AutoProd0"] = 2;
@@ -71,7 +67,7 @@ public class DataTests {
 
 	[Fact]
 	public void AddAndSubtractStayWithinLimits () {
-		DataManager dm = StartData(NewDir());
+		DataManager dm = StartData(Boot.NewDir());
 		dm.SetAddProd(10m, false);
 		dm.SetAddProd(5m, true);
 		Assert.Equal(15m, dm.Prod);
@@ -90,7 +86,7 @@ public class DataTests {
 
 	[Fact]
 	public void SaveComesBackAndWipeGivesNewGame () {
-		string dir = NewDir();
+		string dir = Boot.NewDir();
 		DataManager dm = StartData(dir);
 		Assert.Equal(0m, dm.Prod);
 		Assert.Equal(100f, dm.energy);
@@ -133,7 +129,7 @@ public class DataTests {
 
 	[Fact]
 	public void GetBindReadsColumnN () {
-		Player.Setup(Player.FindRoot(), NewDir());
+		Player.Setup(Player.FindRoot(), Boot.NewDir());
 		File.WriteAllText(App.confPath, "boosttime\t300\nshare_text\tnow {prod}\tmore\n");
 		Server.SetBind();
 		Assert.Equal("300", Server.GetBind("boosttime"));
@@ -144,7 +140,7 @@ public class DataTests {
 
 	[Fact]
 	public void ProducersUnlockWhenEveryNeedIsMet () {
-		DataManager dm = StartData(NewDir());
+		DataManager dm = StartData(Boot.NewDir());
 		AutoProdCondition c = new GameObject("AutoProdCondition").AddComponent<AutoProdCondition>();
 		Player.Step(3);
 		string[] keys = dm.TableProdAt("AutoProd4")[9].Split('|');

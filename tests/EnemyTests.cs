@@ -50,15 +50,13 @@ public class EnemyTests {
 			Assert.Equal(dm.energy / 100f, GameObject.Find("ProdScene/EnergyBar/Bar").transform.localScale.x, 4);
 
 			// Hidden in the purchase screen, where a tap on it does nothing.
-			Assert.Equal("PurchaseButton", Player.Tap("PurchaseButton"));
-			Player.RunSeconds(0.5f);
+			Run.Tap("PurchaseButton");
 			Assert.False(em.obj.GetComponent<Renderer>().enabled);
 			Assert.False(GameObject.Find("EnemyManager/spore").GetComponent<Renderer>().enabled);
 			Assert.Equal(key, Player.Tap(key));
 			Player.Step(2);
 			Assert.True(em.isAppear);
-			Assert.Equal("ProdButton", Player.Tap("ProdButton"));
-			Player.RunSeconds(0.5f);
+			Run.Tap("ProdButton");
 			Assert.True(Shown("EnemyManager/" + key));
 
 			// Tapped in the production screen it is defeated: logged and counted.

@@ -15,14 +15,12 @@ public class NavigationTests {
 		BoxCollider2D box = go.GetComponent<BoxCollider2D>();
 		Vector3 p = go.transform.position + (box != null ? Vector3.Scale(box.offset, go.transform.lossyScale) : Vector3.zero);
 		Assert.True(Math.Abs(p.y - CamY()) < 4.44f && Math.Abs(p.x) < 2.5f, path + " is off screen");
-		Assert.Equal(go.name, Player.Tap(path));
-		Player.RunSeconds(wait);
+		Run.Tap(path, wait);
 	}
 
 	static void Drag (float dy) { Player.Drag(dy); Player.RunSeconds(0.5f); }
 	static float CamY () { return Camera.main.transform.position.y; }
 	static string Screen () { return SceneCreator.Instance.nowScene.name; }
-	static bool PopupOpen () { return GameObject.Find("PopupManager/Popup") != null; }
 	static int Saved () {
 		return Regex.Matches(File.ReadAllText(Path.Combine(Application.persistentDataPath, "memorizer.tsv")), "isTutorial\\d+\ttrue").Count;
 	}
@@ -126,14 +124,14 @@ public class NavigationTests {
 			Drag(400);
 			Tap("AddAutoProd0");
 			Tap("AddAutoProd1");
-			Assert.False(PopupOpen());
+			Assert.False(Run.PopupOpen());
 			Assert.Equal(2, App.tutorial_num);
 			for (int i = 0; i < 15; i++) Tap("ProdScene/TouchProd/Food", 0.1f);
 			Tap("bt_tutorial");
 			Tap("AddAutoProd0");
-			Assert.True(PopupOpen());
+			Assert.True(Run.PopupOpen());
 			Tap("Popup/bt_close");
-			Assert.True(PopupOpen());
+			Assert.True(Run.PopupOpen());
 			Tap("Popup/bt_buy");
 			Tap("bt_tutorial");
 			Tap("bt_tutorial");
@@ -143,11 +141,11 @@ public class NavigationTests {
 			Tap("touchProd1/BG");
 			Tap("ProdButton");
 			Tap("StatusButton");
-			Assert.False(PopupOpen());
+			Assert.False(Run.PopupOpen());
 			Assert.Equal("PurchaseScene", Screen());
 			Tap("AutoProd0UP1/BG");
 			Tap("Popup/bt_close");
-			Assert.True(PopupOpen());
+			Assert.True(Run.PopupOpen());
 			Assert.Equal(12, App.tutorial_num);
 			Assert.Empty(Player.Errors);
 		}
@@ -209,7 +207,7 @@ public class NavigationTests {
 			Assert.Equal("見習い", Run.Text("Popup/Title"));
 			Assert.Equal("\n少し慣れてきた。", Run.Text("Popup/Explain"));
 			Tap("Popup/bt_close");
-			Assert.False(PopupOpen());
+			Assert.False(Run.PopupOpen());
 			DM.Prod = 100000;
 			Player.RunSeconds(0.5f);
 			Assert.Equal("Chara4", chara.name);

@@ -8,12 +8,6 @@ using User = SylaRiaFramework.User;
 
 public class ProductionTests {
 
-	static void StartMain (GameServer.Server server, string dir, bool fresh) {
-		Run.Start(server, dir, fresh);
-		Player.RunUntil(() => Application.loadedLevelName == "Main" && GameObject.Find("ProdScene") != null, 5f);
-		Player.RunSeconds(1.5f);
-	}
-
 	// Drags the production screen until the object is in view.
 	static string TapInView (string path) {
 		for (int i = 0; i < 40; i++) {
@@ -92,8 +86,7 @@ public class ProductionTests {
 			Player.RunSeconds(1f);
 			Assert.Equal(2, DM.charaLevel);
 			Assert.NotNull(GameObject.Find("WaitingCanvas/Image").GetComponent<UnityEngine.UI.Image>().sprite);
-			Assert.Equal("bt_waiting", Player.Tap("WaitingCanvas/bt_waiting"));
-			Player.RunSeconds(1.2f);
+			Run.Tap("WaitingCanvas/bt_waiting", 1.2f);
 			Assert.Null(GameObject.Find("WaitingCanvas"));
 			Assert.StartsWith("Stage2_", stage.sprite.name);
 			Assert.Empty(Player.Errors);
@@ -151,7 +144,7 @@ public class ProductionTests {
 	public void ProgressComesBackAfterARestart () {
 		using (GameServer.Server server = Boot.StartServer()) {
 			string dir = Boot.NewDir();
-			StartMain(server, dir, true);
+			Run.Main(server, dir, true);
 			DataManager DM = DataManager.Instance;
 			for (int i = 0; i < 3; i++) Player.Tap("ProdScene/TouchProd/Food");
 			DM.Prod += 1000;
@@ -167,7 +160,7 @@ public class ProductionTests {
 			Assert.Equal(1, DM.charaLevel);
 
 			User.chip = 0;
-			StartMain(server, dir, false);
+			Run.Main(server, dir, false);
 			DM = DataManager.Instance;
 			Assert.InRange(DM.Prod, prod, prod + 5);
 			Assert.Equal(3, DM.touch);
@@ -188,7 +181,7 @@ public class ProductionTests {
 	public void TheCampaignProducersFirstPurchaseNotifiesOncePerInstall () {
 		using (GameServer.Server server = Boot.StartServer()) {
 			string dir = Boot.NewDir();
-			StartMain(server, dir, true);
+			Run.Main(server, dir, true);
 			DataManager DM = DataManager.Instance;
 			DM.Prod = 100000;
 			DM.autoprodNum["AutoProd0"] = 9;
@@ -204,7 +197,7 @@ public class ProductionTests {
 			Assert.Equal(1, Lines("AD_CARewardCampaign: notified pid pid1, cpi cpi1"));
 			Player.RunSeconds(1.1f);
 
-			StartMain(server, dir, false);
+			Run.Main(server, dir, false);
 			DataManager.Instance.Prod = 100000;
 			Assert.Equal("AddAutoProd1", TapInView("AddAutoProd1"));
 			Player.Tap("Popup/bt_buy");

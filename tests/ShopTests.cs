@@ -24,10 +24,8 @@ public class ShopTests {
 	static void SetAdmodeZero () {
 		File.WriteAllText(App.confPath, File.ReadAllText(App.confPath).Replace("admode\t1", "admode\t0"));
 		Server.SetBind();
-		Assert.Equal("ProdButton", Player.Tap("ProdButton"));
-		Player.RunSeconds(1f);
-		Assert.Equal("PurchaseButton", Player.Tap("PurchaseButton"));
-		Player.RunSeconds(1f);
+		Run.Tap("ProdButton", 1f);
+		Run.Tap("PurchaseButton", 1f);
 	}
 
 	[Fact]
@@ -35,33 +33,26 @@ public class ShopTests {
 		using (GameServer.Server server = Boot.StartServer()) {
 			Run.Main(server);
 			DataManager DM = DataManager.Instance;
-			Assert.Equal("PurchaseButton", Player.Tap("PurchaseButton"));
-			Player.RunSeconds(1f);
-			Assert.Equal("BoostStart", Player.Tap("BoostStart"));
-			Player.RunSeconds(0.5f);
+			Run.Tap("PurchaseButton", 1f);
+			Run.Tap("BoostStart");
 			Assert.Contains("所持高タンパク餌数:0個", Run.Text("BoostPopup/Popup/Explain"));
-			Assert.Equal("bt_buy1", Player.Tap("bt_buy1"));
-			Player.RunSeconds(0.5f);
+			Run.Tap("bt_buy1");
 			Assert.Contains("Audio one shot SE2", Run.Log());
 			Assert.Equal(0m, DM.boost);
-			Assert.Equal("bt_close", Player.Tap("bt_close"));
-			Player.RunSeconds(0.5f);
+			Run.Tap("bt_close");
 			Assert.Null(GameObject.Find("BoostPopup"));
 
 			GiveChips(server, 100);
-			Assert.Equal("BoostStart", Player.Tap("BoostStart"));
-			Player.RunSeconds(0.5f);
+			Run.Tap("BoostStart");
 			Assert.Contains("所持高タンパク餌数:100個", Run.Text("BoostPopup/Popup/Explain"));
-			Assert.Equal("bt_buy2", Player.Tap("bt_buy2"));
-			Player.RunSeconds(0.5f);
+			Run.Tap("bt_buy2");
 			Assert.Null(GameObject.Find("BoostPopup"));
 			Assert.Equal(60, User.chip);
 			Assert.Equal("60", Chips(server));
 			Assert.Equal(4m, DM.boostX);
 			Assert.True(DM.boost > 58m);
 			Assert.Equal(new Color(0.1f, 0.1f, 0.1f, 0.5f), GameObject.Find("BoostStart").GetComponent<SpriteRenderer>().color);
-			Assert.Equal("BoostStart", Player.Tap("BoostStart"));
-			Player.RunSeconds(0.5f);
+			Run.Tap("BoostStart");
 			Assert.Null(GameObject.Find("BoostPopup"));
 
 			DM.Speed = 10;
@@ -69,8 +60,7 @@ public class ShopTests {
 			Player.RunSeconds(1f);
 			Assert.InRange(DM.Prod - before, 39m, 41m);
 
-			Assert.Equal("ProdButton", Player.Tap("ProdButton"));
-			Player.RunSeconds(1f);
+			Run.Tap("ProdButton", 1f);
 			string timer = Run.Text("ProdScene/BoostTimer");
 			Assert.StartsWith("ブースト中!残り時間:0:5", timer);
 			Player.RunSeconds(2f);
@@ -79,8 +69,7 @@ public class ShopTests {
 			DM.boost = 0.5m;
 			Player.RunSeconds(1f);
 			Assert.Equal(string.Empty, Run.Text("ProdScene/BoostTimer"));
-			Assert.Equal("PurchaseButton", Player.Tap("PurchaseButton"));
-			Player.RunSeconds(1f);
+			Run.Tap("PurchaseButton", 1f);
 			Assert.Equal(Color.white, GameObject.Find("BoostStart").GetComponent<SpriteRenderer>().color);
 			Assert.Empty(Player.Errors);
 		}
@@ -91,13 +80,10 @@ public class ShopTests {
 		using (GameServer.Server server = Boot.StartServer()) {
 			Run.Main(server);
 			string title = Application.persistentDataPath + "/title.png";
-			Assert.Equal("PurchaseButton", Player.Tap("PurchaseButton"));
-			Player.RunSeconds(1f);
-			Assert.Equal("Share", Player.Tap("Share/Share"));
-			Player.RunSeconds(0.5f);
+			Run.Tap("PurchaseButton", 1f);
+			Run.Tap("Share/Share");
 			Assert.Equal("シェアしてコミットブースト！", Run.Text("Popup/Title"));
-			Assert.Equal("bt_AndroidShare", Player.Tap("bt_AndroidShare"));
-			Player.RunSeconds(1f);
+			Run.Tap("bt_AndroidShare", 1f);
 			Assert.StartsWith("share\t0コミット達成！", Shares()[0]);
 			Assert.Contains("\t" + title + "\t", Shares()[0]);
 			Assert.Equal(0, User.chip);
@@ -113,12 +99,10 @@ public class ShopTests {
 			Assert.Contains("\t" + title + "\t", Shares()[2]);
 			Assert.True(App.isPostBoost);
 
-			Assert.Equal("bt_AndroidShare", Player.Tap("bt_AndroidShare"));
-			Player.RunSeconds(7f);
+			Run.Tap("bt_AndroidShare", 7f);
 			Assert.Equal(4, Shares().Length);
 			Assert.Equal(20, User.chip);
-			Assert.Equal("bt_close", Player.Tap("bt_close"));
-			Player.RunSeconds(0.5f);
+			Run.Tap("bt_close");
 
 			foreach (string link in new[] {"LinkFaceBook", "LinkLine", "LinkTwitter"})
 				Assert.Equal(link, Player.Tap(link));
@@ -126,8 +110,7 @@ public class ShopTests {
 			Assert.All(Shares(), s => Assert.Contains(title, s));
 
 			DataManager.Instance.boost = 30;
-			Assert.Equal("Share", Player.Tap("Share/Share"));
-			Player.RunSeconds(0.5f);
+			Run.Tap("Share/Share");
 			Assert.Equal("コミットブースト中", Run.Text("Popup/Title"));
 			Assert.Null(GameObject.Find("bt_AndroidShare"));
 			Assert.Null(GameObject.Find("Popup/bt_buy"));
@@ -143,8 +126,7 @@ public class ShopTests {
 		using (GameServer.Server server = Boot.StartServer()) {
 			Run.Main(server);
 			string src = Application.persistentDataPath + "/Img/src.png";
-			Assert.Equal("CaptureScreenShotButton", Player.Tap("CaptureScreenShotButton"));
-			Player.RunSeconds(1.5f);
+			Run.Tap("CaptureScreenShotButton", 1.5f);
 			Assert.True(File.Exists(src));
 			Assert.Contains("scanFile(UnityEngine.AndroidJavaObject, " + src + ", image/png", Run.Log());
 			Assert.Equal("シェアしてブースト！", Run.Text("Popup/Title"));
@@ -164,12 +146,10 @@ public class ShopTests {
 	public void ReviewOpensTheUrlAndGivesItsChipsOnce () {
 		using (GameServer.Server server = Boot.StartServer()) {
 			Run.Main(server);
-			Assert.Equal("PurchaseButton", Player.Tap("PurchaseButton"));
-			Player.RunSeconds(1f);
+			Run.Tap("PurchaseButton", 1f);
 			Assert.Equal("レビューで30チップ", Run.Text("Share/Review/Text"));
 			for (int i = 0; i < 2; i++) {
-				Assert.Equal("Review", Player.Tap("Share/Review"));
-				Player.RunSeconds(0.5f);
+				Run.Tap("Share/Review");
 				Assert.Equal("レビューのお願い", Run.Text("Popup/Title"));
 				Assert.Equal("レビューを書いてくれたらチップをプレゼント！", Run.Text("Popup/Explain"));
 				Assert.Equal("bt_buy", Player.Tap("Popup/bt_buy"));
@@ -191,10 +171,8 @@ public class ShopTests {
 	public void FreeChipsOpenTheOfferWallAndClosingAsksItsBalance () {
 		using (GameServer.Server server = Boot.StartServer()) {
 			Run.Main(server);
-			Assert.Equal("PurchaseButton", Player.Tap("PurchaseButton"));
-			Player.RunSeconds(1f);
-			Assert.Equal("FreeAD", Player.Tap("Ad/FreeAD"));
-			Player.RunSeconds(0.5f);
+			Run.Tap("PurchaseButton", 1f);
+			Run.Tap("Ad/FreeAD");
 			Assert.Equal("ほかのアプリでコミットブースト!", Run.Text("Popup/Title"));
 			Assert.DoesNotContain("TapjoyLib", Run.Log());
 			Assert.Equal("bt_buy", Player.Tap("Popup/bt_buy"));
@@ -202,8 +180,7 @@ public class ShopTests {
 			Assert.Contains("TapjoyLib: offer wall opened\nTapjoyLib: balance asked", Run.Log());
 			Assert.Equal(0, User.chip);
 
-			Assert.Equal("Share", Player.Tap("Share/Share"));
-			Player.RunSeconds(0.5f);
+			Run.Tap("Share/Share");
 			Assert.Equal("bt_close", Player.Tap("Popup/bt_close"));
 			Assert.Equal(2, Run.Log().Split("TapjoyLib: balance asked").Length - 1);
 
