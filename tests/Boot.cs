@@ -41,7 +41,7 @@ static class Run {
 
 	// In Main with the production screen up: by default a new player who has finished the tutorial; with
 	// newSave false, a later run on the save already in dir.
-	public static void Main (GameServer.Server server, string dir = null, bool newSave = true) {
+	public static void StartInMain (GameServer.Server server, string dir = null, bool newSave = true) {
 		Start(server, dir ?? Boot.NewDir(), newSave);
 		Player.RunUntil(() => Application.loadedLevelName == "Main" && GameObject.Find("ProdScene") != null, 5f);
 		Player.RunSeconds(1.5f);

@@ -11,7 +11,7 @@ public class EnemyTests {
 	[Fact]
 	public void EnemyAppearsAttacksHidesIsDefeatedOrEscapes () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			DataManager dm = DataManager.Instance;
 			EnemyManager em = EnemyManager.Instance;
 			string[] row = dm.tableSomething["Enemy"];
@@ -97,7 +97,7 @@ public class EnemyTests {
 	[Fact]
 	public void DrawFollowsTheWeightsOfColumnFive () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			DataManager dm = DataManager.Instance;
 			EnemyManager em = EnemyManager.Instance;
 			em.appearTime = 0;

@@ -20,7 +20,7 @@ public class ItemTests {
 	[Fact]
 	public void GridMarksPopupsAndBuyingAConsumable () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			Run.Tap("PurchaseButton", 1.5f);
 			foreach (string key in DM.tableItem.Keys) {
 				if (key == "touchProd0") { Assert.Null(GameObject.Find("TuneUpItem/" + key)); continue; }
@@ -56,7 +56,7 @@ public class ItemTests {
 	[Fact]
 	public void BuyingAppliesEachTypesEffect () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			DM.touch = 30;
 			DM.autoprodNum["AutoProd0"] = 2;
 			DM.ResetSpeed();
@@ -101,7 +101,7 @@ public class ItemTests {
 	[Fact]
 	public void LocksOpenByTouchesProducersAndPrerequisitesAndForcedOffIgnoresTaps () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			DM.itemStatus["AutoProd1UP1"] = 4;
 			Run.Tap("PurchaseButton", 1.5f);
 			Run.Tap("touchProd2" + "/BG");
@@ -150,7 +150,7 @@ public class ItemTests {
 	[Fact]
 	public void WeaponPopupBuysUpToTheLimit () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			Run.Tap("PurchaseButton", 1.5f);
 			Assert.True(Player.Drag(300));
 			Player.RunSeconds(1f);
@@ -185,7 +185,7 @@ public class ItemTests {
 	[Fact]
 	public void WeaponLimitIsTheTablesUntilTheLimitItemRaisesIt () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			DM.itemStatus["WeaponAALv2"] = 1;
 			DM.weaponNum["WeaponAA"] = 3;
 			DM.Prod = 10000;

@@ -46,7 +46,7 @@ public class NavigationTests {
 			Assert.True(Player.RunUntil(() => App.tutorialPopup != null, 5f));
 			Assert.Equal("ProdScene", Screen());
 
-			Run.Main(server);
+			Run.StartInMain(server);
 			DataManager DM = DataManager.Instance;
 			DM.itemStatus["AutoProd0UP1"] = 0;
 			DM.Prod = 80;
@@ -154,7 +154,7 @@ public class NavigationTests {
 	[Fact]
 	public void MenuOpensScreensWithTheirScrollLimitsAndBackReturnsToProduction () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			Tap("PurchaseButton");
 			Assert.Equal("PurchaseScene", Screen());
 			Drag(1500);
@@ -191,7 +191,7 @@ public class NavigationTests {
 	[Fact]
 	public void StatusCharaGrowsLevelsUpWithProdAndTellsItsName () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			DataManager DM = DataManager.Instance;
 			Tap("StatusButton", 1f);
 			Sprite first = GameObject.Find("StatusScene/Chara0").GetComponent<SpriteRenderer>().sprite;

@@ -34,7 +34,7 @@ public class ProductionTests {
 	[Fact]
 	public void TappingTheFoodAddsItsValueWithLabelKobitoAndAnInterstitialPerTenTaps () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			DataManager DM = DataManager.Instance;
 			for (int i = 0; i < 10; i++) Assert.Equal("Food", Player.Tap("ProdScene/TouchProd/Food"));
 			Assert.Equal(10m, DM.Prod);
@@ -60,7 +60,7 @@ public class ProductionTests {
 	[Fact]
 	public void OwnedProducersProduceAndRaiseTheLevelUntilTheWaitingCanvas () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			DataManager DM = DataManager.Instance;
 			Assert.Equal(string.Empty, Run.Text("ProdScene/SpeedText"));
 			DM.autoprodNum["AutoProd0"] = 10;
@@ -96,7 +96,7 @@ public class ProductionTests {
 	[Fact]
 	public void BuyingAProducerChargesDecoratesAndUnlocksTheNextRow () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			DataManager DM = DataManager.Instance;
 			Animator popup = GameObject.Find("PopupManager").GetComponent<Animator>();
 			DM.Prod = 14;
@@ -144,7 +144,7 @@ public class ProductionTests {
 	public void ProgressComesBackAfterARestart () {
 		using (GameServer.Server server = Boot.StartServer()) {
 			string dir = Boot.NewDir();
-			Run.Main(server, dir, true);
+			Run.StartInMain(server, dir, true);
 			DataManager DM = DataManager.Instance;
 			for (int i = 0; i < 3; i++) Player.Tap("ProdScene/TouchProd/Food");
 			DM.Prod += 1000;
@@ -160,7 +160,7 @@ public class ProductionTests {
 			Assert.Equal(1, DM.charaLevel);
 
 			User.chip = 0;
-			Run.Main(server, dir, false);
+			Run.StartInMain(server, dir, false);
 			DM = DataManager.Instance;
 			Assert.InRange(DM.Prod, prod, prod + 5);
 			Assert.Equal(3, DM.touch);
@@ -181,7 +181,7 @@ public class ProductionTests {
 	public void TheCampaignProducersFirstPurchaseNotifiesOncePerInstall () {
 		using (GameServer.Server server = Boot.StartServer()) {
 			string dir = Boot.NewDir();
-			Run.Main(server, dir, true);
+			Run.StartInMain(server, dir, true);
 			DataManager DM = DataManager.Instance;
 			DM.Prod = 100000;
 			DM.autoprodNum["AutoProd0"] = 9;
@@ -197,7 +197,7 @@ public class ProductionTests {
 			Assert.Equal(1, Lines("AD_CARewardCampaign: notified pid pid1, cpi cpi1"));
 			Player.RunSeconds(1.1f);
 
-			Run.Main(server, dir, false);
+			Run.StartInMain(server, dir, false);
 			DataManager.Instance.Prod = 100000;
 			Assert.Equal("AddAutoProd1", TapInView("AddAutoProd1"));
 			Player.Tap("Popup/bt_buy");
@@ -210,7 +210,7 @@ public class ProductionTests {
 	[Fact]
 	public void NextUnitCostsCostInitTimesCostUpToTheCount () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			GameObject add = GameObject.Find("AddAutoProd3");
 			FieldInfo cost = typeof(AddProd).GetField("cost", BindingFlags.NonPublic | BindingFlags.Instance);
 			foreach (int n in new[] { 0, 1, 7, 25 }) {
@@ -225,7 +225,7 @@ public class ProductionTests {
 	[Fact]
 	public void ARowUnlocksWhenEveryNeedInItsTableRowIsMet () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			DataManager DM = DataManager.Instance;
 			GameObject add = GameObject.Find("AddAutoProd4");
 			DM.autoprodNum["AutoProd2"] = 10;
@@ -247,7 +247,7 @@ public class ProductionTests {
 	[Fact]
 	public void DecorationsFillRowsOfSixSevenEightAndNineUpToThirty () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			DataManager DM = DataManager.Instance;
 			DM.autoprodNum["AutoProd0"] = 35;
 			GameObject.Find("AddAutoProd0").SendMessage("LoadData");

@@ -31,7 +31,7 @@ public class ShopTests {
 	[Fact]
 	public void BoostTakesChipsMultipliesProductionAndCountsDown () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			DataManager DM = DataManager.Instance;
 			Run.Tap("PurchaseButton", 1f);
 			Run.Tap("BoostStart");
@@ -78,7 +78,7 @@ public class ShopTests {
 	[Fact]
 	public void ShareGivesTwentyChipsOncePerInstall () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			string title = Application.persistentDataPath + "/title.png";
 			Run.Tap("PurchaseButton", 1f);
 			Run.Tap("Share/Share");
@@ -124,7 +124,7 @@ public class ShopTests {
 	[Fact]
 	public void ScreenshotIsCapturedScannedAndShared () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			string src = Application.persistentDataPath + "/Img/src.png";
 			Run.Tap("CaptureScreenShotButton", 1.5f);
 			Assert.True(File.Exists(src));
@@ -145,7 +145,7 @@ public class ShopTests {
 	[Fact]
 	public void ReviewOpensTheUrlAndGivesItsChipsOnce () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			Run.Tap("PurchaseButton", 1f);
 			Assert.Equal("レビューで30チップ", Run.Text("Share/Review/Text"));
 			for (int i = 0; i < 2; i++) {
@@ -170,7 +170,7 @@ public class ShopTests {
 	[Fact]
 	public void FreeChipsOpenTheOfferWallAndClosingAsksItsBalance () {
 		using (GameServer.Server server = Boot.StartServer()) {
-			Run.Main(server);
+			Run.StartInMain(server);
 			Run.Tap("PurchaseButton", 1f);
 			Run.Tap("Ad/FreeAD");
 			Assert.Equal("ほかのアプリでコミットブースト!", Run.Text("Popup/Title"));
