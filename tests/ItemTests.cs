@@ -29,14 +29,14 @@ public class ItemTests {
 				Assert.Equal(status == 3, Cell(key, "Close").activeSelf);
 				Assert.False(Cell(key, "Annotation").activeSelf);
 			}
-			Run.Tap("touchProd1" + "/BG");
+			Run.Tap("touchProd1/BG");
 			Assert.Equal("?????", Run.Text("Popup/Title"));
 			Assert.Contains("30回タップで", Run.Text("Popup/Explain"));
 			Assert.Null(GameObject.Find("Popup/bt_buy"));
 			Run.Tap("Popup/bt_close");
 			Assert.False(Run.PopupOpen());
 
-			Run.Tap("consume1" + "/BG");
+			Run.Tap("consume1/BG");
 			Assert.Equal("栄養ドリンク", Run.Text("Popup/Title"));
 			Assert.Contains("所持数:0", Run.Text("Popup/Explain"));
 			int shakes = Shakes();
@@ -48,7 +48,7 @@ public class ItemTests {
 			Assert.Equal(1, DM.itemNum["consume1"]);
 			Assert.Equal(800m, decimal.Round(DM.Prod));
 			Assert.False(Run.PopupOpen());
-			Run.Tap("consume1" + "/BG");
+			Run.Tap("consume1/BG");
 			Assert.Contains("所持数:1", Run.Text("Popup/Explain"));
 			Assert.Empty(Player.Errors);
 		}
@@ -65,7 +65,7 @@ public class ItemTests {
 			DM.Prod = 10000;
 			Run.Tap("PurchaseButton", 1.5f);
 
-			Run.Tap("touchProd1" + "/BG");
+			Run.Tap("touchProd1/BG");
 			Assert.Equal("小さなスプーン", Run.Text("Popup/Title"));
 			Run.Tap("Popup/bt_buy");
 			Assert.Equal("touchProd1", DM.TouchprodName);
@@ -74,21 +74,21 @@ public class ItemTests {
 			Assert.False(Run.PopupOpen());
 
 			int prodStatus = DM.autoprodStatus["AutoProd0"];
-			Run.Tap("AutoProd0UP1" + "/BG");
+			Run.Tap("AutoProd0UP1/BG");
 			Run.Tap("Popup/bt_buy");
 			Assert.Equal(2m, DM.autoprodSpeed["AutoProd0"]);
 			Assert.Equal(prodStatus - 1, DM.autoprodStatus["AutoProd0"]);
 			Assert.Equal(speed * 2, DM.Speed);
 			Assert.Equal(new Color(1, 1, 1, 1), Cell("AutoProd0UP1", "Icon").GetComponent<SpriteRenderer>().color);
 
-			Run.Tap("charge1" + "/BG");
+			Run.Tap("charge1/BG");
 			Run.Tap("Popup/bt_buy");
 			Assert.Equal(80f, DM.energy);
-			Run.Tap("charge1" + "/BG");
+			Run.Tap("charge1/BG");
 			Run.Tap("Popup/bt_buy");
 			Assert.Equal(100f, DM.energy);
 
-			Run.Tap("story1" + "/BG");
+			Run.Tap("story1/BG");
 			Assert.Equal("ひみつの物語", Run.Text("Popup/Title"));
 			Run.Tap("Popup/bt_buy");
 			Assert.Equal(0, DM.itemStatus["story1"]);
@@ -104,16 +104,16 @@ public class ItemTests {
 			Run.StartInMain(server);
 			DM.itemStatus["AutoProd1UP1"] = 4;
 			Run.Tap("PurchaseButton", 1.5f);
-			Run.Tap("touchProd2" + "/BG");
+			Run.Tap("touchProd2/BG");
 			Assert.False(Run.PopupOpen());
-			Run.Tap("AutoProd1UP1" + "/BG");
+			Run.Tap("AutoProd1UP1/BG");
 			Assert.False(Run.PopupOpen());
 			Assert.True(Cell("AutoProd1UP1", "Close").activeSelf);
 			DM.autoprodNum["AutoProd1"] = 1;
 			Player.Step();
 			Assert.Equal(0, DM.itemStatus["AutoProd1UP1"]);
 			Assert.False(Cell("AutoProd1UP1", "Close").activeSelf);
-			Run.Tap("AutoProd1UP1" + "/BG");
+			Run.Tap("AutoProd1UP1/BG");
 			Assert.Contains("解放済み", Run.Text("Popup/Explain"));
 			Run.Tap("Popup/bt_close");
 
@@ -127,7 +127,7 @@ public class ItemTests {
 			Assert.True(Cell("AutoProd0UP2", "Lock").activeSelf);
 
 			DM.Prod = 1000;
-			Run.Tap("touchProd1" + "/BG");
+			Run.Tap("touchProd1/BG");
 			Run.Tap("Popup/bt_buy");
 			Player.Step();
 			Assert.Equal(2, DM.itemStatus["touchProd2"]);
@@ -135,7 +135,7 @@ public class ItemTests {
 			Assert.Equal(1, DM.itemStatus["WeaponAALv2"]);
 			Assert.True(Cell("WeaponAALv2", "Annotation").activeSelf);
 			Assert.True(Cell("WeaponAALv2", "Annotation").GetComponent<Renderer>().enabled);
-			Run.Tap("WeaponAALv2" + "/BG");
+			Run.Tap("WeaponAALv2/BG");
 			Assert.Equal("スプレー置き場", Run.Text("Popup/Title"));
 			Assert.Equal("false", DM.itemAnnotation["WeaponAALv2"]);
 			Assert.False(Cell("WeaponAALv2", "Annotation").activeSelf);
@@ -191,7 +191,7 @@ public class ItemTests {
 			DM.Prod = 10000;
 			Run.Tap("PurchaseButton", 1.5f);
 			Assert.Equal("最大:3個\n", Run.Text("WeaponAA/Limit"));
-			Run.Tap("WeaponAALv2" + "/BG");
+			Run.Tap("WeaponAALv2/BG");
 			Run.Tap("Popup/bt_buy");
 			Assert.Equal(5, DM.weaponLimit["WeaponAA"]);
 			Assert.Equal(0, DM.weaponLimit["WeaponAB"]);
