@@ -8,6 +8,14 @@ public class EnemyTests {
 		return GameObject.Find(path).GetComponent<Renderer>().enabled;
 	}
 
+	// Puts the enemy on x, y pixels; a move under way ends there too.
+	static void Hold (EnemyTemplate et, float x, float y) {
+		CommonSetting cs = et.GetComponent<CommonSetting>();
+		cs.x = et.sx = et.gx = x;
+		cs.y = et.sy = et.gy = y;
+		Player.Step();
+	}
+
 	[Fact]
 	public void EnemyAppearsAttacksHidesIsDefeatedOrEscapes () {
 		using (GameServer.Server server = Boot.StartServer()) {
@@ -49,10 +57,17 @@ public class EnemyTests {
 			Player.Step();
 			Assert.Equal(dm.energy / 100f, GameObject.Find("ProdScene/EnergyBar/Bar").transform.localScale.x, 4);
 
-			// Hidden in the purchase screen, where a tap on it does nothing.
+			// Hidden in the purchase screen, whose buttons stay in front of it; a tap on it does nothing.
 			Run.Tap("PurchaseButton");
 			Assert.False(em.obj.GetComponent<Renderer>().enabled);
 			Assert.False(GameObject.Find("EnemyManager/spore").GetComponent<Renderer>().enabled);
+			EnemyTemplate et = em.obj.GetComponent<EnemyTemplate>();
+			foreach (string button in new[] {"LinkFaceBook", "LinkLine", "LinkTwitter", "ADButton"}) {
+				CommonSetting at = GameObject.Find(button).GetComponent<CommonSetting>();
+				Hold(et, at.x, at.y);
+				Run.Tap(button, 0.1f);
+			}
+			Hold(et, 250, 400);
 			Assert.Equal(key, Player.Tap(key));
 			Player.Step(2);
 			Assert.True(em.isAppear);

@@ -7,7 +7,7 @@ public class ItemTests {
 
 	static DataManager DM { get { return DataManager.Instance; } }
 
-	// A cell part (BG, Lock, Close, Annotation), active or not.
+	// A cell part (BG, Lock, Close, BG/Annotation), active or not.
 	static GameObject Cell (string key, string part) {
 		return GameObject.Find("TuneUpItem/" + key).transform.FindChild(part).gameObject;
 	}
@@ -27,7 +27,7 @@ public class ItemTests {
 				int status = int.Parse(DM.TableItemAt(key)[2]);
 				Assert.Equal(status == 2, Cell(key, "Lock").activeSelf);
 				Assert.Equal(status == 3, Cell(key, "Close").activeSelf);
-				Assert.False(Cell(key, "Annotation").activeSelf);
+				Assert.False(Cell(key, "BG/Annotation").activeSelf);
 			}
 			Run.Tap("touchProd1/BG");
 			Assert.Equal("?????", Run.Text("Popup/Title"));
@@ -133,12 +133,16 @@ public class ItemTests {
 			Assert.Equal(2, DM.itemStatus["touchProd2"]);
 			Assert.True(Cell("touchProd2", "Lock").activeSelf);
 			Assert.Equal(1, DM.itemStatus["WeaponAALv2"]);
-			Assert.True(Cell("WeaponAALv2", "Annotation").activeSelf);
-			Assert.True(Cell("WeaponAALv2", "Annotation").GetComponent<Renderer>().enabled);
+			GameObject mark = Cell("WeaponAALv2", "BG/Annotation");
+			Assert.True(mark.activeSelf);
+			Assert.True(mark.GetComponent<Renderer>().enabled);
+			// On its own cell's corner (1 x 1 from the BG's top-left), in front of the icon.
+			Vector3 d = mark.transform.position - Cell("WeaponAALv2", "BG").transform.position;
+			Assert.True(d.x > 0.5f && d.x < 1f && d.y < 0 && d.y > -0.5f && mark.transform.position.z < Cell("WeaponAALv2", "Icon").transform.position.z);
 			Run.Tap("WeaponAALv2/BG");
 			Assert.Equal("スプレー置き場", Run.Text("Popup/Title"));
 			Assert.Equal("false", DM.itemAnnotation["WeaponAALv2"]);
-			Assert.False(Cell("WeaponAALv2", "Annotation").activeSelf);
+			Assert.False(mark.activeSelf);
 			Assert.Empty(Player.Errors);
 		}
 	}

@@ -117,16 +117,20 @@ public class NavigationTests {
 		using (GameServer.Server server = Boot.StartServer()) {
 			Run.Start(server, Boot.NewDir(), false);
 			FirstRunToTutorial();
+			// The popup takes the taps behind it, so food taps under it count no touch.
+			for (int i = 0; i < 16; i++) Assert.Equal("Filter", Player.Tap("ProdScene/TouchProd/Food"));
+			Tap("bt_tutorial");
 			Tap("PurchaseButton");
 			Tap("StatusButton");
 			Assert.Equal("ProdScene", Screen());
-			Tap("bt_tutorial");
 			Drag(400);
 			Tap("AddAutoProd0");
 			Tap("AddAutoProd1");
 			Assert.False(Run.PopupOpen());
 			Assert.Equal(2, App.tutorial_num);
 			for (int i = 0; i < 15; i++) Tap("ProdScene/TouchProd/Food", 0.1f);
+			Assert.Equal("2アウトソーシング", Lead());
+			Assert.Equal(15, DataManager.Instance.touch);
 			Tap("bt_tutorial");
 			Tap("AddAutoProd0");
 			Assert.True(Run.PopupOpen());
