@@ -100,13 +100,13 @@ public class AddProd : MonoBehaviour {
         if (autoprodNum > 0) {
             bgSR.enabled = true;
             Color cr = bgSR.color;
-            if (cr.a < 255f)
+            if (cr.a < 1f)
                 bgSR.color += new Color (0f, 0f, 0f, 0.01f);
             else
-                bgSR.color = new Color (255f, 255f, 255f, 255f);
+                bgSR.color = new Color (1f, 1f, 1f, 1f);
         } else {
             bgSR.enabled = false;
-            bgSR.color = new Color (255f, 255f, 255f, 0f);
+            bgSR.color = new Color (1f, 1f, 1f, 0f);
         }
 
         foreach (Transform child in transform) {

@@ -4,10 +4,10 @@ public class Close : MonoBehaviour {
 	public GameObject Popup;
 
 	/// <summary>
-	/// Hides the filter before OnClose, which returns without closing while isAnim is set.
+	/// Hides the filter before OnClose, unless isAnim is set: then OnClose returns without closing.
 	/// </summary>
 	void OnTouch(){
-		FilterManager.Instance.HideFilter();
+		if(!Popup.GetComponent<BoostPopup>().isAnim) FilterManager.Instance.HideFilter();
 		Popup.GetComponent<BoostPopup>().OnClose(false);
 	}
 }

@@ -64,7 +64,7 @@ public class EnemyTemplate : MonoBehaviour {
 
         // Column 8 of this enemy's row, named by the game object, lists its weaknesses separated
         // by spaces.
-        weakWeapon = DM.TableEnemyAt (this.gameObject.name) [8].Split (' ');
+        weakWeapon = DM.TableEnemyAt (this.gameObject.name) [8].Split (new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
 
         if (weakWeapon.Length == 0) {
             weakWeapon = new string[1];

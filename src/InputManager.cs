@@ -42,7 +42,7 @@ public class InputManager : SMonoBehaviour<InputManager> {
 			Debug.Log("------------------------");
 			SceneCreator.Instance.BackDirectories("ProdScene");
 			isLockEscape = true;
-		} else {
+		} else if(!Input.GetKey(KeyCode.Escape)) {
 			isLockEscape = false;
 		}
 	}

@@ -51,6 +51,7 @@ public class TouchProd : MonoBehaviour {
 		isReadyTouch = true;
 	}
 	void Start () {
+		animator = GetComponent<Animator>();
 		cntTouch = 0;
 		StartCoroutine(this.Init());
 	}

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class WaitingAnim : MonoBehaviour {
 
-    private bool isAnim = true;
+    private bool isAnim = false;
 
     public Sprite[] anim;
 

@@ -169,7 +169,9 @@ public class NavigationTests {
 			Assert.Equal("StatusScene", Screen());
 			Drag(1500);
 			Assert.Equal(-6f, CamY(), 3);
-			Player.Back();
+			int backs = Run.Log().Split("Use Back Key").Length;
+			Player.Back(6);
+			Assert.Equal(backs + 1, Run.Log().Split("Use Back Key").Length);
 			Assert.Equal("ProdScene", Screen());
 			GameObject prod = SceneCreator.Instance.nowScene;
 			Drag(4000);

@@ -142,10 +142,11 @@ namespace UnityEngine
 			Input.mouseUp = false;
 		}
 
-		public static void Back()
+		// The back key, held for the given number of frames.
+		public static void Back(int frames = 1)
 		{
 			Input.escape = true;
-			Frame();
+			for (int i = 0; i < frames; i++) Frame();
 			Input.escape = false;
 			Frame();
 		}
