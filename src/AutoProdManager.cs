@@ -12,7 +12,6 @@ using System;
 
 public class AutoProdManager : MonoBehaviour {
 
-    static Dictionary <string, int> cn;
 	DataManager DM;
 	public GameObject AutoProd;
 

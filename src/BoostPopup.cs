@@ -21,7 +21,6 @@ public class BoostPopup : MonoBehaviour {
 	public bool isFirstOpen;
 
 	int state;
-	static Dictionary<string ,int> co;
 
 	// Use this for initialization
 	void Start () {

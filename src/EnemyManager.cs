@@ -18,7 +18,6 @@ public class EnemyManager : SMonoBehaviour<EnemyManager> {
 	public GameObject obj;
 	float timer;
 	GameObject spore;
-	static Dictionary<string,int> cm;
 		
 	// Use this for initialization
 	void Start () {

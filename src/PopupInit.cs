@@ -24,7 +24,6 @@ public class PopupInit : SMonoBehaviour<PopupInit> {
 	public bool isAnim = false;
 	public bool isFirstOpen = false;	public string path;	int state;
 
-    static Dictionary<string, int> cg = null;
 	void Start(){
 		Sm = SMonoBehaviour<SoundManager>.Instance;
 		SM = SMonoBehaviour<ServerManager>.Instance;		animator = this.GetComponent<Animator>();
