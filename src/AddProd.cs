@@ -161,7 +161,7 @@ public class AddProd : MonoBehaviour {
         prodUP = autoprodSpeed;
         // Example: costInit 100, costUP 1.15, 3 owned gives 100 × 1.15³ ≈ 152.09; the power is
         // taken in float, so precision is limited to float.
-        cost = (autoprodNum == 0) ? costInit : costInit * (decimal)Mathf.Pow((float)costUP, (float)autoprodNum);
+        cost = (autoprodNum == 0) ? costInit : costInit * (decimal)Mathf.Pow((float)costUP, autoprodNum);
         // May lift a locked status 2 to 1 when all prerequisites are met; the result is also
         // stored in DM.autoprodStatus.
         autoprodStatus = SMonoBehaviour<AutoProdCondition>.Instance.OnOpenCondition (key, autoprodStatus, tableNeedKeys, intNums);

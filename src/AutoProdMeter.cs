@@ -53,7 +53,7 @@ public class AutoProdMeter : MonoBehaviour {
             }
 			// Rate = column 6 base production × speed × count × ext, e.g. 2 × 1.5 × 4 × 1 shows
 			// "12.0/秒".
-			TM.text = (decimal.Parse(DM.TableProdAt (key) [6]) * DM.autoprodSpeed [key] * (decimal)DM.autoprodNum [key] * ext).ToString ("N1") + "/秒";
+			TM.text = (decimal.Parse(DM.TableProdAt (key) [6]) * DM.autoprodSpeed [key] * DM.autoprodNum [key] * ext).ToString ("N1") + "/秒";
         } 
         else 
 			TM.text = string.Empty;

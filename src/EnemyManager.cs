@@ -66,7 +66,7 @@ public class EnemyManager : SMonoBehaviour<EnemyManager> {
 		DM.CountEncountEnemy();
 		int num = 1;
 		GameObject prefab = Resources.Load(prefabName) as GameObject;
-		obj=(GameObject)Instantiate(prefab);
+		obj=Instantiate(prefab);
 		obj.name="doku"+num;
 		key=obj.name;
 		obj.transform.parent = transform;
@@ -109,7 +109,7 @@ public class EnemyManager : SMonoBehaviour<EnemyManager> {
 				if(n>param)num++;
 			}
 			GameObject prefab = Resources.Load(prefabName) as GameObject;
-			obj=(GameObject)Instantiate(prefab);
+			obj=Instantiate(prefab);
 			obj.name="doku"+num;
 			key=obj.name;
 			obj.transform.parent = transform;
@@ -182,7 +182,7 @@ public class EnemyManager : SMonoBehaviour<EnemyManager> {
 		// The seventh table column holds two percentages split by a space: the first scales
 		// energy, the second production. Each hit takes an equal share, e.g. 20 with energy 500
 		// and 4 attacks gives 0.2*500/4 = 25. An attackCnt of zero divides by zero.
-		float minusEnergy = (float)(float.Parse (DM.TableEnemyAt (str) [7].Split(' ')[0])/100f)*energy/attackCnt;
+		float minusEnergy = (float.Parse (DM.TableEnemyAt (str) [7].Split(' ')[0])/100f)*energy/attackCnt;
 		DM.SetSubEnergy (minusEnergy, true);
 		return minusEnergy;
 	}
@@ -191,7 +191,7 @@ public class EnemyManager : SMonoBehaviour<EnemyManager> {
 		if (DM.TableEnemyAt(str).Length<8) {
 			return 0m;
 		}
-        decimal minusProd =(decimal)(decimal.Parse(DM.TableEnemyAt(str)[7].Split(' ')[1])/100)*prod/attackCnt;
+        decimal minusProd =(decimal.Parse(DM.TableEnemyAt(str)[7].Split(' ')[1])/100)*prod/attackCnt;
 		DM.SetSubProd(minusProd, true);
 		return minusProd;
 	}

@@ -54,7 +54,7 @@ public class TuneUpItem : MonoBehaviour {
 				if(itemStatus == -1) {
 					itemStatus = int.Parse(DM.TableItemAt(p.Key)[2]);
 				}
-				obj.Add(p.Key, Instantiate(ItemButton) as GameObject);
+				obj.Add(p.Key, Instantiate(ItemButton));
 				obj[p.Key].SetActive(true);
 				obj[p.Key].transform.parent = transform;
 				obj[p.Key].name = p.Key;

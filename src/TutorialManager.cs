@@ -415,7 +415,7 @@ public class TutorialManager : MonoBehaviour {
 
         //アニメーションあり
         GameObject arrow = Resources.Load("DataFile/Prefab/arrow") as GameObject;
-        GoodPlaceFramework.App.arrow = Instantiate(arrow) as GameObject;
+        GoodPlaceFramework.App.arrow = Instantiate(arrow);
         GoodPlaceFramework.App.arrow.name = "arrow";
 
         GoodPlaceFramework.App.arrow.transform.position = new Vector3(pos.x,pos.y,GoodPlaceFramework.App.arrow.transform.position.z);
@@ -456,7 +456,7 @@ public class TutorialManager : MonoBehaviour {
 
         //アニメーションあり
         GameObject tut = Resources.Load("DataFile/Prefab/TutorialPopup") as GameObject;
-        GoodPlaceFramework.App.tutorialPopup = Instantiate(tut) as GameObject;
+        GoodPlaceFramework.App.tutorialPopup = Instantiate(tut);
         GoodPlaceFramework.App.tutorialPopup.name = "TutorialPopup";
         GoodPlaceFramework.App.tutorialPopup.transform.parent = transform.FindChild("Canvas");
 
