@@ -79,7 +79,6 @@ public class AddProd : MonoBehaviour {
 
     IEnumerator Init() {
         yield return StartCoroutine (DM.Inited ());
-        String path = Decoration.GetComponent<SpriteSetting> ().path;
         // Must be set before LoadData, which returns immediately while isUpdate is false.
         isUpdate = true;
         cntDeco = 0;
@@ -204,20 +203,20 @@ public class AddProd : MonoBehaviour {
             strs [0] = (title.Length >= -1 * DM.autoprodStatus [key] + 1 && -1 * DM.autoprodStatus [key] + 1 > 0) ? title [-1 * DM.autoprodStatus [key]] : title [0];
             strs [1] = "必要コスト:" + cost.ToString ("N0") + "\n個数:" + autoprodNum.ToString ("G") + "\n" + explain;
             strs [2] = string.Empty;
-            strs [3] = string.Empty + flag;
+            strs [3] = flag;
             type = 0;
         } else if (autoprodStatus == 1) {
             flag = "buy";
             strs [0] = "?????";
             strs [1] = "必要コスト:" + cost.ToString ("N0") + "\n" + DM.TableProdAt (key) [8];
             strs [2] = string.Empty;
-            strs [3] = string.Empty + flag;
+            strs [3] = flag;
             type = 1;
         } else if (autoprodStatus == 2) {
             strs [0] = "?????";
             strs [1] = "必要コスト:" + cost.ToString ("N0") + "\n" + DM.TableProdAt (key) [8];
             strs [2] = string.Empty;
-            strs [3] = string.Empty + flag;
+            strs [3] = flag;
             type = 2;
         }
         
@@ -278,7 +277,7 @@ public class AddProd : MonoBehaviour {
         strs [0] = (title.Length >= -1 * DM.autoprodStatus [key] + 1 && -1 * DM.autoprodStatus [key] + 1 > 0) ? title [-1 * DM.autoprodStatus [key]] : title [0];
         strs [1] = "必要コスト:" + cost.ToString ("N0") + "\n個数:" + autoprodNum.ToString ("G") + "\n" + explain;
         strs [2] = string.Empty;
-        strs [3] = string.Empty + "buy";
+        strs [3] = "buy";
 
         // The status is passed as the popup type, so an item that just opened (status 0) uses the
         // open layout.

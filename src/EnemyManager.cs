@@ -64,10 +64,9 @@ public class EnemyManager : SMonoBehaviour<EnemyManager> {
 		if (isAppear) return;
 		isAppear = true;
 		DM.CountEncountEnemy();
-		int num = 1;
 		GameObject prefab = Resources.Load(prefabName) as GameObject;
 		obj=Instantiate(prefab);
-		obj.name="doku"+num;
+		obj.name="doku1";
 		key=obj.name;
 		obj.transform.parent = transform;
 		obj.SetActive(true);

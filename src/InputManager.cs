@@ -65,8 +65,7 @@ public class InputManager : SMonoBehaviour<InputManager> {
 			return Input.GetMouseButtonUp(0);
 		} else if (Global.isAndroid || Global.isIPhone) { //for Device
 			if (Input.touchCount>finger){
-				bool b=(Input.GetTouch(finger).phase == TouchPhase.Ended);
-				return b;
+				return (Input.GetTouch(finger).phase == TouchPhase.Ended);
 			}
 		}
 		return false;
@@ -154,7 +153,7 @@ public class InputManager : SMonoBehaviour<InputManager> {
 			//ヒットしたRayを格納変数に格納.
 			hit = Physics2D.Raycast (ray.origin, ray.direction, float.PositiveInfinity, -5, zpos);
 			if (hit.collider != null) {			
-				Debug.Log (string.Empty + i + "番目は" + hit.collider.gameObject.name + ":" + zpos);
+				Debug.Log (i + "番目は" + hit.collider.gameObject.name + ":" + zpos);
 			} else { //タッチ出来ないときはそのまま処理しない.
 				hit = backUP;
 				return;

@@ -24,13 +24,10 @@ public class Kobito : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		CS = GetComponent<CommonSetting>();
-		float x = Random.Range(50f,450f);
-		float y = Random.Range(300f,450f);
-		CS.x = x;
-		CS.y = y;
+		CS.x = Random.Range(50f,450f);
+		CS.y = Random.Range(300f,450f);
 		SCS = Stage.GetComponent<CommonSetting>();
 
-		float z = Random.Range(0,0);
 		stagePos = new Vector3(0,0,0);
 
 		direction = new Vector3(stagePos.x - CS.x,stagePos.y - CS.y, 0).normalized;

@@ -34,13 +34,10 @@ public class ProdObject : MonoBehaviour {
 
 		CS = this.GetComponent<CommonSetting> ();
         // x is drawn from 50 to 450 and y from 300 to 450.
-        float x = UnityEngine.Random.Range (50f, 450f);
-        float y = UnityEngine.Random.Range (300f, 450f);
-        CS.x = x;
-        CS.y = y;
+        CS.x = UnityEngine.Random.Range (50f, 450f);
+        CS.y = UnityEngine.Random.Range (300f, 450f);
         SCS = Stage.GetComponent<CommonSetting> ();
 
-        float random = UnityEngine.Random.Range(0f, 0f);
         stagePos = new Vector3(0f, 0f, 0f);
 		direction = new Vector3 (stagePos.x - CS.x, stagePos.y - CS.y, 0).normalized;
 		Debug.Log ("prod:" + direction.x + "/" + direction.y + "/" + direction.z);

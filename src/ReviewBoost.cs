@@ -98,7 +98,6 @@ public class ReviewBoost : MonoBehaviour {
 		// leaves it at 0.
 		if(addPoint <= 0)return;
         
-		int tmp = User.chip;
         User.chip += addPoint;
         SM.PlaySE(1);
         StartCoroutine(SMonoBehaviour<ServerManager>.Instance.LocalToServer(true));

@@ -159,7 +159,7 @@ public class StatusObject : SMonoBehaviour<StatusObject> {
 			// Range excludes the max, giving 0 to openProd-1; with openProd 0 it returns 0.
 			int num = UnityEngine.Random.Range(0,openProd);
 			GameObject prod = Instantiate(Resources.Load("ProdScene/TouchProd/kobito")) as GameObject;
-			prod.name = Resources.Load("ProdScene/TouchProd/kobito").name + string.Empty + num;
+			prod.name = Resources.Load("ProdScene/TouchProd/kobito").name + num;
 			prod.transform.parent = GameObject.Find("ProdScene/TouchProd").transform;
 			prod.SetActive(true);
 		}

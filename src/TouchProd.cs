@@ -171,8 +171,7 @@ public class TouchProd : MonoBehaviour {
 			prod.transform.parent = transform.parent;
 			// Spread within ±2.4 units horizontally; nn picks both name and sprite and requires
 			// StatusObject to be present.
-			float x = UnityEngine.Random.Range(-2.4f,2.4f);
-			prod.transform.position = new Vector3(x,prod.transform.position.y,prod.transform.position.z);
+			prod.transform.position = new Vector3(UnityEngine.Random.Range(-2.4f,2.4f),prod.transform.position.y,prod.transform.position.z);
 			int nn = UnityEngine.Random.Range(0,StatusObject.Instance.openProd);
 			prod.name = "kobito" + nn;
 			prod.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("ProdScene/TouchProd/DataFile/kobito" + nn + "_0");
