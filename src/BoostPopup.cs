@@ -8,8 +8,8 @@ using SylaRiaFramework;
 /// closes either at once or after saving.
 /// </summary>
 public class BoostPopup : MonoBehaviour {
-	ServerManager SM;
-	SoundManager Sm;
+	ServerManager S;
+	SoundManager SM;
 	//追加されるゲームオブジェクト
 	public GameObject Popup;
 	public GameObject Title;
@@ -24,8 +24,8 @@ public class BoostPopup : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		SM = ServerManager.Instance;
-		Sm = SoundManager.Instance;
+		S = ServerManager.Instance;
+		SM = SoundManager.Instance;
 		animator = GetComponent<Animator>();
 		isFirstOpen = false;
 	}
@@ -99,7 +99,7 @@ public class BoostPopup : MonoBehaviour {
 	/// After a purchase the popup is removed only once the save has finished.
 	/// </summary>
 	IEnumerator Renew(){
-		yield return StartCoroutine(SM.LocalToServer(false));
+		yield return StartCoroutine(S.LocalToServer(false));
 		FilterManager.Instance.HideFilter();
 		Destroy(gameObject);
 	}
@@ -108,7 +108,7 @@ public class BoostPopup : MonoBehaviour {
 		if(isAnim){return;}
 		animator.SetBool("shake", true);
 		isAnim = true;
-		Sm.PlaySE(2);
+		SM.PlaySE(2);
 		// CheckState clears shake every 0.1 s while the animator is in CantBuy; if that state has
 		// not started yet the loop ends at once and OnAnimation clears isAnim.
 		state = Animator.StringToHash("Base Layer.CantBuy");

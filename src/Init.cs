@@ -9,7 +9,7 @@ using System.IO;
 public class Init : MonoBehaviour {
     private FilterManager FM;
     private SceneCreator SC;
-    private ServerManager SM;
+    private ServerManager S;
     private float timer = 0f;
     public GameObject Splash;//スプラッシュ突破したい親オブジェクト
 

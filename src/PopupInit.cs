@@ -8,8 +8,8 @@ using System.Collections.Generic;
 /// shake animations.
 /// </summary>
 public class PopupInit : SMonoBehaviour<PopupInit> {
-	private ServerManager SM;
-	private SoundManager Sm;
+	private ServerManager S;
+	private SoundManager SM;
 
 	public GameObject Popup;
 	public GameObject Title;	public Sprite[] button = new Sprite[3];	public string shareType = string.Empty;
@@ -25,8 +25,8 @@ public class PopupInit : SMonoBehaviour<PopupInit> {
 	public bool isFirstOpen = false;	public string path;	int state;
 
 	void Start(){
-		Sm = SMonoBehaviour<SoundManager>.Instance;
-		SM = SMonoBehaviour<ServerManager>.Instance;		animator = this.GetComponent<Animator>();
+		SM = SMonoBehaviour<SoundManager>.Instance;
+		S = SMonoBehaviour<ServerManager>.Instance;		animator = this.GetComponent<Animator>();
 		isFirstOpen = false;
 	}
 		/// <summary>
@@ -135,7 +135,7 @@ public class PopupInit : SMonoBehaviour<PopupInit> {
 		isAnim = true;
 
 		state = Animator.StringToHash("Base Layer.CantBuy");
-		Sm.PlaySE(2);
+		SM.PlaySE(2);
 		StartCoroutine (CheckState());
 	}	
 

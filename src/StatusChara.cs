@@ -13,7 +13,7 @@ using System.Collections;
 public class StatusChara : SMonoBehaviour<StatusChara> {
 
 	DataManager DM;
-	ServerManager SM;
+	ServerManager S;
     BoxCollider2D BC2D;
 
     public bool isUpdate;
@@ -25,7 +25,7 @@ public class StatusChara : SMonoBehaviour<StatusChara> {
 	void Start () {
 
 		DM = SMonoBehaviour<DataManager>.Instance;
-		SM = SMonoBehaviour<ServerManager>.Instance;
+		S = SMonoBehaviour<ServerManager>.Instance;
         StartCoroutine(Init());
 
     }

@@ -9,8 +9,8 @@ using SylaRiaFramework;
 /// </summary>
 public class StatusObject : SMonoBehaviour<StatusObject> {
 	DataManager DM;
-	ServerManager SM;
-	SoundManager Sm;
+	ServerManager S;
+	SoundManager SM;
 	public bool isUpdate;
 
 	public List<string> key;
@@ -28,8 +28,8 @@ public class StatusObject : SMonoBehaviour<StatusObject> {
 	// Use this for initialization
 	void Start () {
 		DM = DataManager.Instance;
-		SM = ServerManager.Instance;
-		Sm = SoundManager.Instance;
+		S = ServerManager.Instance;
+		SM = SoundManager.Instance;
 		StartCoroutine(this.Init());
 	}
 	
@@ -147,7 +147,7 @@ public class StatusObject : SMonoBehaviour<StatusObject> {
 	public void ChangeSprite(){
 		// oldNum is still 0 on the first call from Init, so that call plays no sound.
 		if(oldNum != 0){
-			Sm.PlaySE(6);
+			SM.PlaySE(6);
 		}
 		Destroy(App.waitingCanvas);
 		int.TryParse(DM.tableCharaStatus[key[DM.charaLevel]][6], out oldNum);

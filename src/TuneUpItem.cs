@@ -10,7 +10,7 @@ using SylaRiaFramework;
 public class TuneUpItem : MonoBehaviour {
 	//コンポーネント
 	private DataManager DM;
-	private ServerManager SM;
+	private ServerManager S;
 	public GameObject ItemButton;
 
 	
@@ -19,7 +19,7 @@ public class TuneUpItem : MonoBehaviour {
 
 	void Start(){
 		DM = SMonoBehaviour<DataManager>.Instance;
-		SM = SMonoBehaviour<ServerManager>.Instance;
+		S = SMonoBehaviour<ServerManager>.Instance;
 		obj = new Dictionary<string, GameObject>();
 
 		StartCoroutine(Init());
