@@ -8,7 +8,7 @@ using System.Collections;
 public class AutoProdName : MonoBehaviour {
 
 	string key;
-	string[] name;
+	string[] title;
 	DataManager DM;
 	TextMesh TM;
     bool isUpdate;
@@ -22,7 +22,7 @@ public class AutoProdName : MonoBehaviour {
 		this.GetComponent<CommonSetting> ().y = transform.parent.GetComponent<CommonSetting> ().y + 3;
         // Titles are read in Start, before Init waits, so the table must already be loaded when
         // this object starts.
-        name = DM.TableProdAt (key) [1].Split ('|');
+        title = DM.TableProdAt (key) [1].Split ('|');
         StartCoroutine(Init());
 	}
 
@@ -46,7 +46,7 @@ public class AutoProdName : MonoBehaviour {
         if (DM.autoprodNum [key] > 0) {
             // Same title rule as AddProd: status -1 with titles A|B|C shows B; status 0 or an
             // index past the end uses the first title.
-            TM.text = (name.Length >= -1 * DM.autoprodStatus [key] + 1 && -1 * DM.autoprodStatus [key] + 1 > 0) ? name [-1 * DM.autoprodStatus [key]] + ":" + DM.autoprodNum [key].ToString ("G") : name [0] + ":" + DM.autoprodNum [key].ToString ("G");
+            TM.text = (title.Length >= -1 * DM.autoprodStatus [key] + 1 && -1 * DM.autoprodStatus [key] + 1 > 0) ? title [-1 * DM.autoprodStatus [key]] + ":" + DM.autoprodNum [key].ToString ("G") : title [0] + ":" + DM.autoprodNum [key].ToString ("G");
         } else
             TM.text = string.Empty;
     }
