@@ -161,12 +161,12 @@ public class EnemyTemplate : MonoBehaviour {
 
         // The label is created as a child and set up through SendMessage("Init").
         GameObject inst = SylaRiaFramework.Util.CreateGameObject ("Lib/EnemyManager/DamageTemplate", "DamageTemplate", transform);
-		SylaRiaFramework.TextData obj;
-		obj = new SylaRiaFramework.TextData ();
-		obj.color = Color.red;
-		obj.pos = this.transform.position;
-        obj.mes = "-" + oneDestroy.ToString("N0");
-		inst.SendMessage ("Init", obj);
+		SylaRiaFramework.TextData text;
+		text = new SylaRiaFramework.TextData ();
+		text.color = Color.red;
+		text.pos = this.transform.position;
+        text.mes = "-" + oneDestroy.ToString("N0");
+		inst.SendMessage ("Init", text);
 
     }
     
@@ -200,19 +200,19 @@ public class EnemyTemplate : MonoBehaviour {
     /// the enemy is reported defeated, returning true, otherwise false with nothing changed.
     /// </summary>
     bool CheckWeakWeapon(string str) {
-        string temp = string.Empty;
+        string weapon = string.Empty;
         foreach(KeyValuePair<string, int> data in DM.weaponNum) {
             if(str.IndexOf(data.Key) >= 0) {
-                temp = data.Key;
+                weapon = data.Key;
                 break;
             }
         }
 
-        if(!DM.weaponNum.ContainsKey(temp))
+        if(!DM.weaponNum.ContainsKey(weapon))
             return false;
 
-        if(DM.weaponNum[temp] > 0) {
-            DM.weaponNum [temp]--;
+        if(DM.weaponNum[weapon] > 0) {
+            DM.weaponNum [weapon]--;
             status = "Defeat";
             EM.OnDisappear("倒した", damage, destroy, true);
             return true;

@@ -48,21 +48,21 @@ public class PopupInit : SMonoBehaviour<PopupInit> {
 		}
 		SMonoBehaviour<FilterManager>.Instance.ShowFilter(-79);		
 
-		foreach(Transform obj in Popup.transform){
-			GameObject obj2 = obj.gameObject;
+		foreach(Transform child in Popup.transform){
+			GameObject obj = child.gameObject;
 
-			switch(obj2.name){
-			case "Title" : 				obj2.GetComponent<TextMesh>().text = param[0];
+			switch(obj.name){
+			case "Title" : 				obj.GetComponent<TextMesh>().text = param[0];
 				break;
 			case "Explain" : 
-				obj2.GetComponent<TextMesh>().text = param[1];
+				obj.GetComponent<TextMesh>().text = param[1];
 				break;
 			case "SubExplain" : 
-				obj2.GetComponent<TextMesh>().text = param[2];
+				obj.GetComponent<TextMesh>().text = param[2];
 				break;
 			case "bt_buy" : 
-				SpriteRenderer SR = obj2.GetComponent<SpriteRenderer>();
-				PopupBuy PB = obj2.GetComponent<PopupBuy>();
+				SpriteRenderer SR = obj.GetComponent<SpriteRenderer>();
+				PopupBuy PB = obj.GetComponent<PopupBuy>();
 				PB.target = targetBuy;
 				// CaptureScreenShotButton.OnBuy reads shareType later to choose which image to
 				// share.
@@ -81,7 +81,7 @@ public class PopupInit : SMonoBehaviour<PopupInit> {
 					PB = bt_AndroidShare.GetComponent<PopupBuy>();					PB.target = targetBuy;					
 				}else{					
 					string path = "CommonScene/Popup/PopupManager/Popup/bt_"+param[3]+".png";
-					obj2.GetComponent<SpriteSetting>().SetSprite(path, true, false);
+					obj.GetComponent<SpriteSetting>().SetSprite(path, true, false);
 					SR.enabled = true;
 				}
 
@@ -90,14 +90,14 @@ public class PopupInit : SMonoBehaviour<PopupInit> {
 
 				// path is stored for the achievement share, which rebuilds the image file name
 				// from it.
-				this.path = iconPath;				if(iconPath == "src.png"){					obj2.transform.localScale = new Vector3(0.1f, 0.1f, 1f);				}else{					obj2.transform.localScale = new Vector3(1f, 1f, 1f);				}
+				this.path = iconPath;				if(iconPath == "src.png"){					obj.transform.localScale = new Vector3(0.1f, 0.1f, 1f);				}else{					obj.transform.localScale = new Vector3(1f, 1f, 1f);				}
 
 				// A large variant is tried first, for example icon.png becomes iconL.png, with a
 				// fallback to the original.
 				string Largepath = iconPath.Replace(".png","L.png");				Sprite sprite = SylaRiaFramework.Util.GetSprite(Largepath, new Vector2(0.5f, 0.5f));				if(sprite != null){
-					obj2.GetComponent<SpriteSetting>().SetSprite(Largepath, true, false);
+					obj.GetComponent<SpriteSetting>().SetSprite(Largepath, true, false);
 				}else{
-					obj2.GetComponent<SpriteSetting>().SetSprite(iconPath, true, false);
+					obj.GetComponent<SpriteSetting>().SetSprite(iconPath, true, false);
 				}
 				break;		
 			}

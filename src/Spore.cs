@@ -10,7 +10,7 @@ public class Spore : MonoBehaviour {
 
     GameObject followObject;
     CommonSetting CS;
-    CommonSetting CS2;
+    CommonSetting followCS;
 
     // Use this for initialization
     void Start () {
@@ -21,7 +21,7 @@ public class Spore : MonoBehaviour {
 
     public void SetFollow(GameObject follow) {
         followObject = follow;
-        CS2 = followObject.GetComponent<CommonSetting>();
+        followCS = followObject.GetComponent<CommonSetting>();
     }
 
     IEnumerator Move() {
@@ -29,9 +29,9 @@ public class Spore : MonoBehaviour {
         while (true) {
             yield return null;
             if (followObject) {
-                CS.x += ((CS2.x - CS.x) / 20f);
-                CS.y += ((CS2.y - CS.y) / 20f);
-                CS.z = CS2.z;
+                CS.x += ((followCS.x - CS.x) / 20f);
+                CS.y += ((followCS.y - CS.y) / 20f);
+                CS.z = followCS.z;
             }
         }
     }

@@ -169,12 +169,12 @@ public class TouchProd : MonoBehaviour {
 		for (int i = 0; i < num; i++) {
 			GameObject prod = Instantiate(kobito);
 			prod.transform.parent = transform.parent;
-			// Spread within ±2.4 units horizontally; nn picks both name and sprite and requires
+			// Spread within ±2.4 units horizontally; variant picks both name and sprite and requires
 			// StatusObject to be present.
 			prod.transform.position = new Vector3(UnityEngine.Random.Range(-2.4f,2.4f),prod.transform.position.y,prod.transform.position.z);
-			int nn = UnityEngine.Random.Range(0,StatusObject.Instance.openProd);
-			prod.name = "kobito" + nn;
-			prod.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("ProdScene/TouchProd/DataFile/kobito" + nn + "_0");
+			int variant = UnityEngine.Random.Range(0,StatusObject.Instance.openProd);
+			prod.name = "kobito" + variant;
+			prod.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("ProdScene/TouchProd/DataFile/kobito" + variant + "_0");
 			prod.SetActive(true);
 		}
 	}
