@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Jobs 7 (tune-up items) and 8 (weapons) in the purchase screen, played by a finished-tutorial player.
+// Tune-up items and weapons in the purchase screen, played by a finished-tutorial player.
 public class ItemTests {
 
 	static DataManager DM { get { return DataManager.Instance; } }

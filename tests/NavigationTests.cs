@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using App = SylaRiaFramework.App;
 
-// Jobs 2, 3, 15, 16 and the tutorial's gates, played by taps and drags.
+// The story, the tutorial and its gates, moving around and the status character, played by taps and drags.
 public class NavigationTests {
 
 	// A player taps what is on screen, and the press must land on it.

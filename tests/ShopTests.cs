@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using SylaRiaFramework;
 
-// Jobs 10-14: the boost, sharing, the screenshot, the review and the offer wall, as a player who finished the tutorial.
+// The boost, sharing, the screenshot, the review and the offer wall, as a player who finished the tutorial.
 public class ShopTests {
 
 	static string Chips (GameServer.Server server) {
